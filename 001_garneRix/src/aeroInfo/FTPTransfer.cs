@@ -1,0 +1,15 @@
+using System.Windows.Forms;
+using aeroWeb.Proxy;
+
+
+namespace aeroInfo
+{
+	public class FTPTransfer
+	{
+		public FTPTransfer()
+		{
+
+
+		}
+	}
+}

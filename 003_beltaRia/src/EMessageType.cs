@@ -1,0 +1,10 @@
+namespace beltaRia {
+    /// <summary>
+    /// Severity of a message shown to the user, from error down to warning.
+    /// </summary>
+    public enum EMessageType {
+        ERROR,
+        INFO,
+        WARNING
+    }
+}
