@@ -8,7 +8,6 @@ using System.Windows.Threading;
 using System.Diagnostics;
 
 using garneRix.DataModel;
-using garneRix.Logging;
 
 using aeroLang;
 

@@ -51,6 +51,21 @@ namespace beltaRia
 		{
 		}
 
+		//! Ready to listen again, from an empty message.
+		public void Init()
+		{
+			Reset();
+			m_bStopListen = false;
+		}
+
+		public void Reset()
+		{
+			Message = "";
+			ProgressValue = 0;
+			NextProgressValue = 1;
+			AutoStep = 1;
+		}
+
 		public static MessageListener Instance
 		{
 			get

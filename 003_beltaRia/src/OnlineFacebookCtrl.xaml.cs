@@ -312,6 +312,19 @@ namespace beltaRia
             txtURL.Text = strForumURL;
         }
 
+        private void AddWebBrowserEvents()
+        {
+            m_webBrowser.Navigated += webBrowser_Navigated;
+            m_webBrowser.StatusTextChanged += webBrowser_StatusTextChanged;
+        }
+
+        private void RemoveWebBrowserEvents()
+        {
+            m_webBrowser.Navigated -= webBrowser_Navigated;
+            m_webBrowser.StatusTextChanged -= webBrowser_StatusTextChanged;
+        }
+
+
 
     }
 }

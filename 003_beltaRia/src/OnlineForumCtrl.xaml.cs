@@ -385,5 +385,18 @@ namespace beltaRia
         }
 
         ///////////////////////////////////////////////////////////////////////////////////////////
+
+        private void AddWebBrowserEvents()
+        {
+            m_webBrowser.Navigated += webBrowser_Navigated;
+            m_webBrowser.StatusTextChanged += webBrowser_StatusTextChanged;
+        }
+
+        private void RemoveWebBrowserEvents()
+        {
+            m_webBrowser.Navigated -= webBrowser_Navigated;
+            m_webBrowser.StatusTextChanged -= webBrowser_StatusTextChanged;
+        }
+
     }
 }

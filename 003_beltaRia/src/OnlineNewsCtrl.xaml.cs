@@ -331,5 +331,20 @@ namespace beltaRia
                 this.m_webBrowser.GoForward();
             }
         }
+
+        private void AddWebBrowserEvents()
+        {
+            m_webBrowser.Navigated += webBrowser_Navigated;
+            m_webBrowser.StatusTextChanged += webBrowser_StatusTextChanged;
+            m_webBrowser.Navigating += m_webBrowser_Navigating;
+        }
+
+        private void RemoveWebBrowserEvents()
+        {
+            m_webBrowser.Navigated -= webBrowser_Navigated;
+            m_webBrowser.StatusTextChanged -= webBrowser_StatusTextChanged;
+            m_webBrowser.Navigating -= m_webBrowser_Navigating;
+        }
+
     }
 }

@@ -12,7 +12,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.IO;
 using System.Windows.Interop;
-using SHDocVw;
 
 
 using aeroLang;
@@ -362,6 +361,19 @@ namespace beltaRia
         {
             e.Handled = true;
         }
+
+        private void AddWebBrowserEvents()
+        {
+            m_webBrowser.Navigated += webBrowser_Navigated;
+            m_webBrowser.StatusTextChanged += webBrowser_StatusTextChanged;
+        }
+
+        private void RemoveWebBrowserEvents()
+        {
+            m_webBrowser.Navigated -= webBrowser_Navigated;
+            m_webBrowser.StatusTextChanged -= webBrowser_StatusTextChanged;
+        }
+
 
     }  
 }

@@ -369,5 +369,18 @@ namespace beltaRia
 			e.Handled = true;
 		}
 		#endregion events
+
+        private void AddWebBrowserEvents()
+        {
+            m_webBrowser.Navigated += webBrowser_Navigated;
+            m_webBrowser.StatusTextChanged += webBrowser_StatusTextChanged;
+        }
+
+        private void RemoveWebBrowserEvents()
+        {
+            m_webBrowser.Navigated -= webBrowser_Navigated;
+            m_webBrowser.StatusTextChanged -= webBrowser_StatusTextChanged;
+        }
+
 	}
 }

@@ -5,7 +5,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using aeroLang;
 using obdeMex;
-using beltaRia.Support;
 using System.Windows.Threading;
 
 namespace beltaRia

@@ -1,7 +1,4 @@
-using garneRix.Item;
-using garneRix.Util;
-using aeroDebug;
-using aeroJob;
+using beltaRia;
 using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
@@ -11,7 +8,7 @@ namespace aeroManager
 {
     public class MWorkThreadManager
     {
-        private DUpdateMessage refUpdateMessage;
+        private MessageListener.DUpdateMessage refUpdateMessage;
         public DBreakThreadMessage refBreakThreadMessage;
         public DBreakThreadMessage BreakThreadMessage;
         private ThreadStart ThreadFunc;
@@ -48,7 +45,7 @@ namespace aeroManager
             return new DRequestMessage(MessageListener.Instance.RequestMessage);
         }
 
-        public void AddUpdateMessage(DUpdateMessage in_UpdateMessage)
+        public void AddUpdateMessage(MessageListener.DUpdateMessage in_UpdateMessage)
         {
             refUpdateMessage = in_UpdateMessage;
         }

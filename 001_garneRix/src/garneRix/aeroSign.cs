@@ -690,12 +690,20 @@ namespace garneRix.DataModel
 		PR_REQUIRES_REACTIVATION, 
 		PR_OK,                  // product has been activated - ok !!
 		PR_ERROR,               // error while reading fingerprint from disk
-		PR_NEW_DATA              // present data is not authentic (is overwritten by user)
+		PR_NEW_DATA,             // present data is not authentic (is overwritten by user)
+		ACT_NO,
+		ACT_TRIAL,
+		ACT_TRIAL_OVER,
+		PRODUCT_FAIL
 	}
 	public enum ENewsCategory {
 		AS_NEWS_FS, 
 		AS_NEWS_TR, 
-		AS_NEWS_S4
+		AS_NEWS_S4,
+		FS = AS_NEWS_FS,
+		TR = AS_NEWS_TR,
+		S4 = AS_NEWS_S4,
+		AS_NEWS_FLIGHT_SIM = AS_NEWS_FS
 	}
 	public enum ESupportEmailKind { 
 		OFFLINE_ACTIVATION,

@@ -1,11 +1,4 @@
-using aeroControls.Components.TableView.Spreadsheet;
-using aeroCrypt;
-using garneRix.Item;
-using garneRix.Util;
-using aeroDebug;
-using aeroException;
 using quateNo;
-using aeroJob;
 using System;
 using System.IO;
 using System.Reflection;

@@ -21,7 +21,8 @@ namespace garneRix.DataModel
         // Anrede
         public enum EGender
         {
-            Undef, Male, Female           
+            Undef, Male, Female,
+            NONE = Undef, MALE = Male, FEMALE = Female, GENDER_CLOSED
         };
         protected EGender m_userGender = EGender.Undef;
         protected bool m_bGenderMandat = false;
