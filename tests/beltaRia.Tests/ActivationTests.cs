@@ -21,6 +21,12 @@ namespace beltaRia.Tests
         }
 
         [Fact]
+        public void StyleCheckLeavesProductNotActivated()
+        {
+            Assert.False(new garneRix.MAeroStyle(null).CheckActivationKey("Product", "4711"));
+        }
+
+        [Fact]
         public void EncryptedFileReadsBackAndMissingFileGivesEmpty()
         {
             string path = Path.GetTempFileName();
