@@ -125,8 +125,27 @@ namespace beltaRia
 			return false;
 		}
 
+		// No sign-in server is asked: a well-formed address is kept on the user, a refused one
+		// does not stay there.
 		private void Login()
 		{
+			if (null == ShopModel || null == ShopModel.User)
+			{
+				return;
+			}
+			ShopUser user = ShopModel.User;
+			if (!CheckEMailAddressFormat())
+			{
+				if ("" != m_origMail)
+				{
+					user.UserMail = m_origMail;
+				}
+				return;
+			}
+			ShowRoundProgressCtrl(true);
+			user.UserMail = txtBoxEMail.Text;
+			txtActitateMsg.Text = user.UserMail;
+			ShowRoundProgressCtrl(false);
 		}
 
 		private String m_origMail = "";

@@ -695,6 +695,7 @@ namespace beltaRia
         private void miLogin_Click(object sender, RoutedEventArgs e)
         {
             LoginDialog loginDialog = new LoginDialog();
+            loginDialog.DataContext = m_shopModel;
             loginDialog.Owner = this;
             loginDialog.ShowDialog();
         }
