@@ -9,7 +9,7 @@ namespace beltaRia.Tests
     {
         private readonly ManualResetEvent m_changed = new ManualResetEvent(false);
 
-        public void InternetConnectionChanged()
+        void InternetConnectionEventListener.InternetConnectionChanged()
         {
             m_changed.Set();
         }

@@ -8,7 +8,7 @@ namespace beltaRia.Tests
     {
         private int m_nInformed = 0;
 
-        public void InformCultureChanged()
+        void IEventListener.InformCultureChanged()
         {
             m_nInformed++;
         }
