@@ -334,7 +334,7 @@ namespace beltaRia
         /// A class, so the native call receives a pointer to it and fills rcMonitor and rcWork.
         /// </summary>
         [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
-        public partial class MONITORINFO
+        public class MONITORINFO
         {
             /// <summary>
             /// The native call needs the structure size here before the call: 4 + 16 + 16 + 4 = 40

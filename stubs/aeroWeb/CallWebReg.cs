@@ -10,23 +10,21 @@ namespace aeroWeb
     {
         public const string RefusedText = "Activation refused: the licence server is not available.";
 
-        private SActivationData m_data = null;
-
         public string TestKey = "";
         public string TestRet = "";
         public string TestActCount = "";
         public string TestRemRet = "";
 
+        // The data is not sent anywhere: no server is asked.
         public void Init(SActivationData in_data)
         {
-            m_data = in_data;
             TestKey = "";
             TestRet = "";
             TestActCount = "";
             TestRemRet = "";
         }
 
-        // Activation request for the data given to Init.
+        // Activation request.
         public void TestCall()
         {
             TestKey = "";
@@ -34,7 +32,7 @@ namespace aeroWeb
             TestActCount = "-1";
         }
 
-        // Removal request for the data given to Init.
+        // Removal request.
         public void RemoveCall()
         {
             TestRemRet = "0";
