@@ -11,7 +11,8 @@ namespace beltaRia.Tests
 
         void InternetConnectionEventListener.InternetConnectionChanged()
         {
-            m_changed.Set();
+            if (!InternetConnectionProvider.Instance.InternetConnection)
+                m_changed.Set();
         }
 
         [Fact]
@@ -21,6 +22,8 @@ namespace beltaRia.Tests
             WebRequest.DefaultWebProxy = new WebProxy("http://localhost:9");
             InternetConnectionProvider provider = InternetConnectionProvider.Instance;
             provider.AddListener(this);
+            // only a change is reported, so the connection is first taken as there
+            provider.InternetConnection = true;
             try
             {
                 Assert.False(provider.CheckPingTelrebex3());

@@ -36,6 +36,8 @@ namespace beltaRia.Tests
         {
             Assert.True(CheckLocal("XX_LAUNCHER_V1001.exe", "XX_LAUNCHER_V1003.exe"));
             Assert.False(CheckLocal("XX_LAUNCHER_V1001.exe", "XX_LAUNCHER_V1002.exe"));
+            // fewer digits, older version: 999 before 1002
+            Assert.False(CheckLocal("XX_LAUNCHER_V999.exe"));
         }
 
         [Fact]

@@ -92,6 +92,8 @@ namespace aeroInfo
             }
             catch (SystemException)
             {
+                m_strNewVersionDir = "";
+                return false;
             }
             return true;
         }
@@ -245,8 +247,9 @@ namespace aeroInfo
 
                         string strFileVersion = GetNummericStrVersion(strVersion);
                         
-                        if ((string.Compare(strFileVersion, strNewVersion) > 0) &&
-                            (string.Compare(strFileVersion, strAppVersion)) > 0)
+                        // compared as numbers: "999" is older than "1002"
+                        if ((Convert.ToInt64("0" + strFileVersion) > Convert.ToInt64("0" + strNewVersion)) &&
+                            (Convert.ToInt64("0" + strFileVersion) > Convert.ToInt64("0" + strAppVersion)))
                         {
                             strNewVersion = strFileVersion;
                             m_strNewVersionFileName = strFile;

@@ -77,7 +77,7 @@ namespace aeroManager
             Thread threadImportItems = new Thread(ThreadFunc);
 
             threadImportItems.Start();
-            while(!threadImportItems.IsAlive) ;
+            while((threadImportItems.ThreadState & ThreadState.Unstarted) != 0) ;
 
             Thread threadListener = new Thread(MessageListener.Instance.Worker);
             threadListener.Start();

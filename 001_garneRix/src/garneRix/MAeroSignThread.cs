@@ -38,7 +38,7 @@ namespace garneRix{
 			m_workerThread.Start();
 			
 			do{
-			}while(!m_workerThread.IsAlive);		
+			}while((m_workerThread.ThreadState & ThreadState.Unstarted) != 0);		
 			Thread.Sleep(10);
 			
 			return true;
@@ -59,7 +59,7 @@ namespace garneRix{
 			m_workerThread.Start();
 			
 			do{
-			}while(!m_workerThread.IsAlive);		
+			}while((m_workerThread.ThreadState & ThreadState.Unstarted) != 0);		
 			Thread.Sleep(10);
 			
 			return true;

@@ -492,11 +492,11 @@ namespace aeroInfo{
 				try {
 					StreamReader infoVersionNrFile = new StreamReader (strVersionFile);
 					string strNew = infoVersionNrFile.ReadToEnd();
-					nNumNeueAeroVersion = Convert.ToInt32(strNew);
 					infoVersionNrFile.Close();
 					// da die datei nur temporär war - muß sie gleich wieder gelöscht werden
 					File.Delete (strVersionFile);
-				} catch (IOException) {}
+					nNumNeueAeroVersion = Convert.ToInt32(strNew);
+				} catch (IOException) {} catch (FormatException) {}
 			}
 			return nNumNeueAeroVersion;
 		}

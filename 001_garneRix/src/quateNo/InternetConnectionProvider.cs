@@ -44,12 +44,15 @@ namespace quateNo
 
         private void OnInternetConnectionChanged()
         {
-            foreach (WeakReference wr in _listeners.ToArray())
+            // the worker thread notifies while the UI thread adds and removes listeners
+            WeakReference[] listeners;
+            lock (_listeners) listeners = _listeners.ToArray();
+            foreach (WeakReference wr in listeners)
             {
                 InternetConnectionEventListener icel = (InternetConnectionEventListener)(wr.Target);
                 if (icel == null)
                 {
-                    _listeners.Remove(wr);
+                    lock (_listeners) _listeners.Remove(wr);
                     continue;
                 }
 
@@ -64,16 +67,19 @@ namespace quateNo
         public void AddListener(InternetConnectionEventListener listener)
         {
             var wr = new WeakReference(listener, true);
-            _listeners.Add(wr);
+            lock (_listeners) _listeners.Add(wr);
         }
 
         public void RemoveListener(InternetConnectionEventListener listener)
         {
-            foreach (WeakReference wr in _listeners.ToArray())
+            lock (_listeners)
             {
-                if (wr.Target == listener)
+                foreach (WeakReference wr in _listeners.ToArray())
                 {
-                    _listeners.Remove(wr);
+                    if (wr.Target == listener)
+                    {
+                        _listeners.Remove(wr);
+                    }
                 }
             }
         }
@@ -89,8 +95,10 @@ namespace quateNo
         public bool InternetConnection
         {
             get { return m_bInternetConnection; }
-            set { m_bInternetConnection = value;
-                OnInternetConnectionChanged();
+            set { bool bChanged = m_bInternetConnection != value;
+                m_bInternetConnection = value;
+                if (bChanged)
+                    OnInternetConnectionChanged();
             }
         }
 

@@ -83,13 +83,16 @@ namespace garneRix.DataModel
                     m_strUndefVersion = CutVersion(strBigString);
                     return;
                 }
-                if (strVersionElements.Length == 2)
+                if (strVersionElements.Length >= 2)
                 {
                     strString1 = strVersionElements[0];
                     CheckFSVersion(strString1);
 
                     strString2 = strVersionElements[1];
                     CheckFSVersion(strString2);
+
+                    if (strVersionElements.Length > 2)
+                        CheckFSVersion(strVersionElements[2]);
                 }            
             }
         }
@@ -105,6 +108,8 @@ namespace garneRix.DataModel
                 m_strFS9Version = CutVersion(in_string);
             else if (in_string.IndexOf("fsx:") != -1)
                 m_strFSXVersion = CutVersion(in_string);
+            else
+                m_strUndefVersion = CutVersion(in_string);
         }
 
         private static bool CheckCharVersionNumber(char in_cZeichen)
@@ -135,7 +140,7 @@ namespace garneRix.DataModel
                 {
                     break;
                 }
-                else if (element == ' ')
+                else if (element == ' ' || element == ':')
                 {
                     blnFlag2 = false;
                 }

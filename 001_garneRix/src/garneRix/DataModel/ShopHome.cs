@@ -29,7 +29,7 @@ namespace garneRix.DataModel
             set
             {
                 m_nNewsCategory = value;
-                OnPropertyChanged("NewsCategory");
+                OnPropertyChanged("NewsCategoryNumber");
                 OnPropertyChanged("NewsFSVisible");
                 OnPropertyChanged("NewsFSFontSize");
                 OnPropertyChanged("NewsTRVisible");

@@ -106,9 +106,15 @@ namespace garneRix.DataModel
             }
             catch (System.SystemException err)
             {
-                System.Windows.Forms.MessageBox.Show("Cannot write debug.txt:" + err.ToString(), "ERROR");
+                // shown once, not for each further log line that cannot be written either
+                if (!m_bLogFileErrorShown)
+                {
+                    m_bLogFileErrorShown = true;
+                    System.Windows.Forms.MessageBox.Show("Cannot write debug.txt:" + err.ToString(), "ERROR");
+                }
             }
         }
+        private bool m_bLogFileErrorShown = false;
         #endregion
 
         #region CRUD OPERATIONS
@@ -196,9 +202,11 @@ namespace garneRix.DataModel
                 else
                 {
                     WriteLogString("OpenSubKey:", "");
+                    RegTelreBex.Close();
                 }
 
-                RegistryKey ProducsRootKey = Registry.LocalMachine.OpenSubKey(m_strRegistryTelrebex,true);
+                // read only: the products are only read here, which a normal user may do
+                RegistryKey ProducsRootKey = Registry.LocalMachine.OpenSubKey(m_strRegistryTelrebex);
 
                 if (ProducsRootKey == null)
                 {
@@ -212,7 +220,9 @@ namespace garneRix.DataModel
                 if (ProducsRootKey != null)
                 {
                     String[] allProdsKeyNames = ProducsRootKey.GetSubKeyNames();
+                    // a product with a broken entry is logged and skipped, the others are still read
                     foreach(string prodKeyName in allProdsKeyNames)
+                    try
                     {
                         WriteLogString("allProdsKeyNames", "");
                         WriteLogString("", prodKeyName);
@@ -221,7 +231,7 @@ namespace garneRix.DataModel
                         {
                         // read additional info from registry
                             strProdName = prodKeyName;
-                            RegistryKey prodKey = ProducsRootKey.OpenSubKey(prodKeyName, true);
+                            RegistryKey prodKey = ProducsRootKey.OpenSubKey(prodKeyName);
                             if (prodKey != null)
                             {
 
@@ -339,14 +349,21 @@ namespace garneRix.DataModel
                                         WriteLogString("no Shop-Product:", "");
                                     }
                                 }
+                                prodKey.Close();
                             }
                         }
                     }
+                    catch(System.SystemException err)
+                    {
+                        WriteLogString("catch(System.SystemException err)",err.ToString());
+                    }
+                    ProducsRootKey.Close();
                 }
             }
             catch(System.SystemException err)
             {
                 WriteLogString("catch(System.SystemException err)",err.ToString());
+                return(false);
             }
             return(true);
         }
@@ -947,11 +964,11 @@ namespace garneRix.DataModel
                 }
                 else if (ProdCat.ElementName == "Prepar3D")
                 {
-                    ResetNewDataStateInRegistry(in_shopProduct);
+                    res = ResetNewDataStateInRegistry(in_shopProduct);
                 }
                 else if (ProdCat.ElementName == "FlightSim.com")
                 {
-                    ResetNewDataStateInRegistry(in_shopProduct);
+                    res = ResetNewDataStateInRegistry(in_shopProduct);
                 }
             }
             return (res);

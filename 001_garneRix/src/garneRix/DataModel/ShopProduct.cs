@@ -268,7 +268,7 @@ namespace garneRix.DataModel
                 m_strSerialNumber = strSerial;
 
                 OnPropertyChanged("OutSerialNumber");
-                OnPropertyChanged("BVSerialNumber");
+                OnPropertyChanged("SerialNumberBV");
             }
         }
 
@@ -311,7 +311,7 @@ namespace garneRix.DataModel
 
             set
             {
-                m_strNewDataState = "";
+                m_strNewDataState = value;
                 if (m_strNewDataState == null)
                 {
                     m_strNewDataState = "";
@@ -714,13 +714,13 @@ namespace garneRix.DataModel
             {
                 Console.WriteLine(e.ToString());
             }
-            this.PDFFiles = PDFFiles.Split(new char[] { ';' });
+            this.PDFFiles = PDFFiles.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
         }
 
         private string RecSearchPDFFiles(System.IO.DirectoryInfo in_dirInfo, string in_strPDFFiles)
         {
             string sPDFFiles = "";
-            System.IO.FileInfo[] fileInf = in_dirInfo.GetFiles("*.*");
+            System.IO.FileInfo[] fileInf = in_dirInfo.GetFiles("*.pdf");
             foreach (System.IO.FileInfo fi in fileInf)
             {
                 sPDFFiles = in_dirInfo.FullName + "\\" + fi.Name + ";";
@@ -831,7 +831,7 @@ namespace garneRix.DataModel
 
                 OnPropertyChanged("ElementForeground");
                 OnPropertyChanged("OutProtectStateLong");
-                OnPropertyChanged("ProductStateIconPath");
+                OnPropertyChanged("ProtectStateIconPath");
             }
         }
 
@@ -1090,13 +1090,15 @@ namespace garneRix.DataModel
 
                 string strFilePath = in_strDir + "\\" + this.ElementName + ".prodData";
                 // create stream objects
-                System.IO.StreamWriter svsr = new System.IO.StreamWriter(strFilePath);
+                using (System.IO.StreamWriter svsr = new System.IO.StreamWriter(strFilePath))
+                {
+                    // save string to file
+                    svsr.Write((longDataString));
 
-                // save string to file
-                svsr.Write((longDataString));
+                    // close stream objects
+                    svsr.Close();
+                }
 
-                // close stream objects
-                svsr.Close();
 
                 filePath = strFilePath;
             }
