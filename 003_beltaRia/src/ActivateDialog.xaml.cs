@@ -295,7 +295,7 @@ namespace beltaRia
                         BeginWorkThread();
                         workerThread = new Thread( UpdateNewActivationKey ); 
                         workerThread.Start(); 
-                        while (!workerThread.IsAlive); 
+                        while ((workerThread.ThreadState & ThreadState.Unstarted) != 0); 
                         // The loop above spins until the new thread reports it is alive; this
                         // short sleep then gives the thread a moment more before the caller
                         // continues.
@@ -337,7 +337,7 @@ namespace beltaRia
             BeginWorkThread();
             workerThread = new Thread( TestCall ); 
             workerThread.Start(); 
-            while (!workerThread.IsAlive); 
+            while ((workerThread.ThreadState & ThreadState.Unstarted) != 0); 
             Thread.Sleep(10);      // Give the task time to start
         }
 
@@ -1023,15 +1023,23 @@ namespace beltaRia
                         bHavePrinter = true;
                     }
 
-                    if (!bHavePrinter)
+                    try
                     {
-                        MessageBox.Show("not find installed printer!", "Error in btnPrintActivationData_Click");
+                        if (!bHavePrinter)
+                        {
+                            MessageBox.Show("not find installed printer!", "Error in btnPrintActivationData_Click");
+                        }
+                        else
+                        {
+                            printDocument.Print();
+                        }
                     }
-                    else
+                    finally
                     {
-                        printDocument.Print();
+                        streamToPrint.Close();
+                        printFont.Dispose();
+                        printDocument.Dispose();
                     }
-                    streamToPrint.Close();
 
                 }
             }

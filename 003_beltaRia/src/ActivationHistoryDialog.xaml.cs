@@ -299,6 +299,7 @@ namespace beltaRia
 
                 if (shopProd == null)
                 {
+                    EndWorkThread();
                     return;
                 }
 
@@ -337,9 +338,10 @@ namespace beltaRia
 			    // Success needs both the server's acceptance and the local removal.
 			    bRet = bIsCalled && bRet2;
                 IsRemoveSuccess = bRet;
-
-                EndWorkThread();
             }
+
+            // also after a failed connection check, so the buttons come back and the error shows
+            EndWorkThread();
         }
         
         ///////////////////////////////////////////////////////////////////////////////////////////
@@ -390,8 +392,9 @@ namespace beltaRia
             this.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Invoker(delegate
             {
                 // Rebuilds the controls from the updated count and key flag, re-enabling the
-                // action buttons these allow.
+                // action buttons these allow, and the close button.
                 InitCtrls();
+                btnClose.IsEnabled = true;
                 
                 ShortMsgDialog msgBox = new ShortMsgDialog();
                 msgBox.Owner = App.m_mainWindow;
@@ -434,10 +437,12 @@ namespace beltaRia
 
         private void BreakWorkThread()
         {
-            if (m_workerThread != null)
+            // read once: the worker clears the field when it ends, also during the sleep
+            Thread workerThread = m_workerThread;
+            if (workerThread != null)
             {
                 System.Threading.Thread.Sleep(100);
-                m_workerThread.Abort();
+                workerThread.Abort();
             }
         }
 
@@ -467,11 +472,11 @@ namespace beltaRia
             BeginWorkThread();
 
             // start work thread
-            m_workerThread = new Thread(new ThreadStart(this.RemoveActivation));
-            m_workerThread.Start();
+            Thread workerThread = m_workerThread = new Thread(new ThreadStart(this.RemoveActivation));
+            workerThread.Start();
 
-            // wait for thread is alive
-            while (!m_workerThread.IsAlive) ;
+            // wait for thread is started; a worker that ends at once has cleared the field
+            while ((workerThread.ThreadState & ThreadState.Unstarted) != 0) ;
             Thread.Sleep(10);
         }
 

@@ -19,10 +19,9 @@ namespace beltaRia
 		public static BevelBitmapEffect m_SelectEffect = new BevelBitmapEffect();
 		public static BevelBitmapEffect m_OverEffect = new BevelBitmapEffect();
 		/// <summary>
-		/// Static, so the effect saved on mouse enter is shared across all labels; entering a
-		/// second label before leaving the first overwrites the value the first will restore.
+		/// Per label: the effect saved on mouse enter, restored on mouse leave.
 		/// </summary>
-		public static BevelBitmapEffect m_tmpEffect = null;
+		public BevelBitmapEffect m_tmpEffect = null;
 		private bool m_bOver = false;
 
 		//! Redefinition of RoutedEvent

@@ -67,9 +67,8 @@ namespace beltaRia
 
                 //cutt exe file name from file path
                 string strFilePath = "";
-                // Splits on backslash only; a path using forward slashes yields one segment and an
-                // empty folder.
-                string[] sArr = m_strExeFilePath.Split(new char[] { '\\' });
+                // Splits on backslash and slash; a bare file name yields one segment and no folder.
+                string[] sArr = m_strExeFilePath.Split(new char[] { '\\', '/' });
                 for (int i = 0; i < sArr.Length - 1; i++)
                 {
                     strFilePath += sArr[i] + "\\";
@@ -81,14 +80,22 @@ namespace beltaRia
                 
                 
                 //change current direktory for game files first
-                Directory.SetCurrentDirectory(strFilePath);
+                if (strFilePath != "")
+                    Directory.SetCurrentDirectory(strFilePath);
                 
                 // Started without UseShellExecute changes or a working directory, so the child
                 // inherits the directory set just above.
                 System.Diagnostics.Process process = new System.Diagnostics.Process();
                 process.StartInfo.FileName = m_strExeFilePath;
   
-                process.Start();
+                try
+                {
+                    process.Start();
+                }
+                catch (System.ComponentModel.Win32Exception ex)
+                {
+                    MessageBox.Show(ex.Message, m_strExeFilePath);
+                }
                 
                 string strTestCurDir = Directory.GetCurrentDirectory();
                 Directory.SetCurrentDirectory(strTestCurDir);

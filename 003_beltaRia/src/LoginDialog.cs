@@ -72,10 +72,11 @@ namespace beltaRia
 		//! Abort login
 		private void btnCancel_Click(object sender, RoutedEventArgs e)
 		{
-			// m_origMail is empty until the e-mail box has changed once; in that case Cancel
-			// returns without closing the dialog.
+			// m_origMail is empty until the e-mail box has changed once; then there is nothing to
+			// restore.
 			if ("" == m_origMail)
 			{
+				DialogResult = false;
 				return;
 			}
 			if (null != ShopModel)
@@ -86,7 +87,7 @@ namespace beltaRia
 					user.UserMail = m_origMail;
 				}
 			}
-			DialogResult = true;
+			DialogResult = false;
 		}
 
 		public ShopModel ShopModel

@@ -28,8 +28,8 @@ namespace beltaRia
 			bool bRet = false;
 
 			// The dialog and DialogResult are only touched through the dispatcher, so this works
-			// whichever thread the model calls it from.
-			this.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Background, new Invoker3(() =>
+			// whichever thread the model calls it from; Invoke waits for it, so bRet holds the result.
+			this.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Background, new Invoker3(() =>
 			{
 				var editModel = this.DataContext as garneRix.DataModel.SupportMail;
 				if (editModel != null)

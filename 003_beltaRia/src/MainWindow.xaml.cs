@@ -551,7 +551,7 @@ namespace beltaRia
             StartAeroInfoThread();
             m_threadAeroInfo = new Thread(UpdateProductRegKeys);
             m_threadAeroInfo.Start();
-            while (!m_threadAeroInfo.IsAlive) ;
+            while ((m_threadAeroInfo.ThreadState & System.Threading.ThreadState.Unstarted) != 0) ;
 
             // couse of bad execution time...
             System.Threading.Thread.Sleep(10);
@@ -931,7 +931,7 @@ namespace beltaRia
             // Below-normal priority keeps the UI responsive while the update check runs.
             m_threadAeroInfo.Priority = ThreadPriority.BelowNormal;
             m_threadAeroInfo.Start();
-            while (!m_threadAeroInfo.IsAlive) ;
+            while ((m_threadAeroInfo.ThreadState & System.Threading.ThreadState.Unstarted) != 0) ;
 
             // couse of bad execution time...
             System.Threading.Thread.Sleep(10);

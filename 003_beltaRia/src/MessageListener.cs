@@ -42,9 +42,13 @@ namespace beltaRia
 				// A missing translation comes back as "$UNDEFINED" and is shown as empty text.
 				Message = (message == "$UNDEFINED" ? "" : message);
 			}
-			ProgressValue = progressValue;
-			NextProgressValue = nextProgressValue;
-			AutoStep = autoStep;
+			// locked with the worker's step, so a new value is not overwritten by old value + step
+			lock (this)
+			{
+				ProgressValue = progressValue;
+				NextProgressValue = nextProgressValue;
+				AutoStep = autoStep;
+			}
 		}
 
 		private MessageListener()
@@ -93,11 +97,14 @@ namespace beltaRia
 					// itself.
 					UpdateMessage(Message, ProgressValue);
 				}
-				if (ProgressValue < NextProgressValue)
+				lock (this)
 				{
-					// Moves the bar forward every 100 ms toward NextProgressValue; with AutoStep
-					// 3, 10 goes to 13 and may overshoot a target of 12.
-					ProgressValue += m_nAutoStep;
+					if (ProgressValue < NextProgressValue)
+					{
+						// Moves the bar forward every 100 ms toward NextProgressValue; with AutoStep
+						// 3, 10 goes to 13 and may overshoot a target of 12.
+						ProgressValue += m_nAutoStep;
+					}
 				}
 			}
 		}

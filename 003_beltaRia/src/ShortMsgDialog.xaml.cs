@@ -65,8 +65,9 @@ namespace beltaRia
             Thread.Sleep(m_showTime);
 
             this.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Invoker2(()=>{
-                        // Skips the assignment when the close button has already set true.
-                        if (DialogResult == null || DialogResult == false)
+                        // Skips the assignment when the dialog has already closed, by its button
+                        // (true) or the system close (false).
+                        if (DialogResult == null)
                         {
                             DialogResult = true;
                         }

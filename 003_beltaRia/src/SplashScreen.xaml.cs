@@ -53,8 +53,6 @@ namespace beltaRia
 
         private void SplashScreen_Loaded(object sender, RoutedEventArgs e)
         {
-            // Declared before the callback so the lambda can end the same asynchronous call it was
-            // started with.
             System.IAsyncResult iar = null;
 
             grMain.MouseLeftButtonDown += new MouseButtonEventHandler(title_MouseLeftButtonDown);
@@ -74,7 +72,7 @@ namespace beltaRia
             AsyncCallback mcallback = new AsyncCallback((IAsyncResult ar) =>
             {
                 if(App.Current != null)
-                    App.Current.ApplicationInitialize.EndInvoke(iar);
+                    App.Current.ApplicationInitialize.EndInvoke(ar);
 
                 // Closing must happen on the UI thread, hence the dispatcher.
                 Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal,

@@ -167,8 +167,8 @@ namespace beltaRia
 			workerThread = new Thread(CheckForUpdates);
 			workerThread.Start();
 
-			// Busy-waits on the UI thread until the worker has started.
-			while (!workerThread.IsAlive)
+			// Waits on the UI thread until the worker has started; it may already have ended.
+			while ((workerThread.ThreadState & ThreadState.Unstarted) != 0)
 				;
 			Thread.Sleep(10);
 		}
@@ -226,7 +226,7 @@ namespace beltaRia
 				}
 			}
 
-			UpdateTxtMessage(labelString, bBreak);
+			UpdateTxtMessage(labelString, bBreak || state == "id_error");
 
 			return bBreak;
 		}

@@ -128,6 +128,7 @@ namespace beltaRia
                 System.Diagnostics.Process calc = new System.Diagnostics.Process();
                 calc.StartInfo = new System.Diagnostics.ProcessStartInfo() { FileName = m_strPDFFilePath };
                 calc.Start();
+                calc.Dispose();
             }
         }
     }

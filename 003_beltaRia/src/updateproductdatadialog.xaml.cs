@@ -232,7 +232,7 @@ namespace beltaRia
       // start the thread.....
       workerThread.Start();
       // hold on till the thread is up and ready to run
-      do { } while (!workerThread.IsAlive);
+      do { } while ((workerThread.ThreadState & ThreadState.Unstarted) != 0);
       // give the thread some time to finsh before continuing... 
       System.Threading.Thread.Sleep(10);
     }

@@ -261,6 +261,7 @@ namespace beltaRia.aeroConfJoystick
                 Process process = new Process();
                 process.StartInfo.FileName = path;
                 process.Start();
+                process.Dispose();
             }
             else
             {

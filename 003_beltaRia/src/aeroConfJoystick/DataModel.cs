@@ -631,6 +631,7 @@ namespace beltaRia.aeroConfJoystick
                     if (key2 != null)
                     {
                         FSXPath = (string)key2.GetValue("SetupPath");
+                        key2.Close();
                     }
                 }
             }
@@ -708,8 +709,8 @@ namespace beltaRia.aeroConfJoystick
         }
 
         /// <summary>
-        /// True only when the source's value is strictly greater; equal values give false. A
-        /// missing file contributes 0 to the comparison.
+        /// True only when the source is strictly newer; equal times give false. A missing file
+        /// contributes 0 ticks to the comparison.
         /// </summary>
         private bool CheckLastWriteTime( string in_strSourceFile, string in_strTargetFile )
         {
@@ -719,12 +720,12 @@ namespace beltaRia.aeroConfJoystick
 
             if (File.Exists(in_strSourceFile))
             {
-                ltime1 = File.GetLastWriteTime(in_strSourceFile).ToBinary();
+                ltime1 = File.GetLastWriteTime(in_strSourceFile).Ticks;
             }
 
             if (File.Exists(in_strTargetFile))
             {
-                ltime2 = File.GetLastWriteTime(in_strTargetFile).ToBinary();
+                ltime2 = File.GetLastWriteTime(in_strTargetFile).Ticks;
             }
                 
             if( ltime1 > ltime2 )
@@ -890,10 +891,9 @@ namespace beltaRia.aeroConfJoystick
             if (bOK == false)
                 return false;
 
-            StreamWriter sw = new StreamWriter(IniFileName);
-
             try
             {
+                StreamWriter sw = new StreamWriter(IniFileName);
                 foreach (Joystick joy in m_joystickList)
                 {
                     // One block per listed controller, in list order.
@@ -912,6 +912,10 @@ namespace beltaRia.aeroConfJoystick
             catch (IOException ex)
             {
                 MessageBox.Show("IOException: " + ex.ToString(), "Error in SaveIniFile");
+            }
+            catch (UnauthorizedAccessException ex)
+            {
+                MessageBox.Show("UnauthorizedAccessException: " + ex.ToString(), "Error in SaveIniFile");
             }
 
             return bRet;

@@ -62,8 +62,10 @@ namespace obdeMex
         {
             UpdateDlgWidth(message);
             Instance.txtMessage.Text = message;
-            // Blocks until a button closes the dialog.
+            // Blocks until the dialog closes, by a button or the system close; a closed window
+            // cannot be shown again, so the next Show builds a new one.
             Instance.ShowDialog();
+            Instance = null;
         }
 
         private void this_Loaded(object sender, RoutedEventArgs e)
