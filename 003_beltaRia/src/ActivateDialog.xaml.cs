@@ -296,7 +296,7 @@ namespace beltaRia
                         workerThread = new Thread( UpdateNewActivationKey ); 
                         workerThread.Start(); 
                         while ((workerThread.ThreadState & ThreadState.Unstarted) != 0); 
-                        // The loop above spins until the new thread reports it is alive; this
+                        // The loop above spins until the new thread has started; this
                         // short sleep then gives the thread a moment more before the caller
                         // continues.
                         Thread.Sleep(10);      // Give the task time to start

@@ -248,8 +248,9 @@ namespace aeroInfo
                         string strFileVersion = GetNummericStrVersion(strVersion);
                         
                         // compared as numbers: "999" is older than "1002"
-                        if ((Convert.ToInt64("0" + strFileVersion) > Convert.ToInt64("0" + strNewVersion)) &&
-                            (Convert.ToInt64("0" + strFileVersion) > Convert.ToInt64("0" + strAppVersion)))
+                        long nFileVersion = Convert.ToInt64("0" + strFileVersion);
+                        if ((nFileVersion > Convert.ToInt64("0" + strNewVersion)) &&
+                            (nFileVersion > Convert.ToInt64("0" + strAppVersion)))
                         {
                             strNewVersion = strFileVersion;
                             m_strNewVersionFileName = strFile;

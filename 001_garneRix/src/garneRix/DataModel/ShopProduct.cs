@@ -1089,14 +1089,11 @@ namespace garneRix.DataModel
                 string longDataString = GetAllProductDataString();
 
                 string strFilePath = in_strDir + "\\" + this.ElementName + ".prodData";
-                // create stream objects
+                // create stream objects; using closes them, also after a failed write
                 using (System.IO.StreamWriter svsr = new System.IO.StreamWriter(strFilePath))
                 {
                     // save string to file
                     svsr.Write((longDataString));
-
-                    // close stream objects
-                    svsr.Close();
                 }
 
 
