@@ -167,9 +167,9 @@ namespace aeroInfo
             if (strNewAppVersion != "")
             {
 
-                string strNewVersionPart = strNewAppVersion.ToString();
-                string strFileName = "" + strNewVersionPart + "_ralvoVo_Setup.exe";
-                m_strNewVersion = strNewVersionPart;
+                string strFileName = strNewAppVersion + "_ralvoVo_Setup.exe";
+                m_strNewVersion = strNewAppVersion;
+
 
                 string strNewVersionFileName = m_strNewVersionDir + "\\" + strFileName;
 

@@ -126,9 +126,9 @@ namespace garneRix.DataModel
 
         }
 
-        public static string CutVersion(string in_sting)
+        public static string CutVersion(string in_string)
         {
-            char[] astrBigString = in_sting.ToCharArray();
+            char[] astrBigString = in_string.ToCharArray();
             string strCutVersion = "";
             bool blnFlag = false;
             bool blnFlag2 = false;

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using jalneniaLang = aeroLang;
 using aeroLang;
 using System.Windows.Controls;
 using System.Windows.Media.Imaging;
@@ -10,7 +9,7 @@ using System.Windows;
 
 namespace garneRix.DataModel
 {
-    public class ShopElement : INotifyPropertyChanged, jalneniaLang.IEventListener
+    public class ShopElement : INotifyPropertyChanged, IEventListener
     {
 	
 
@@ -32,8 +31,8 @@ namespace garneRix.DataModel
         {
             elementLanguageTexts = new List<ElementLanguageText>();
 
-            string strInfoText = in_strInfoText;
-            string[] infoLang = strInfoText.Split('\n');
+            string[] infoLang = in_strInfoText.Split('\n');
+
             foreach (string infoLangText in infoLang)
             {
                 string[] testLangSplit = infoLangText.Split('\t');
@@ -156,12 +155,12 @@ namespace garneRix.DataModel
 
         public void UpdateLanguage()
         {
-            Language = jalneniaLang.MultiLanguageProvider.Instance.GetCurLangName();
+            Language = MultiLanguageProvider.Instance.GetCurLangName();
         }
 
         public void UpdateElementInfoText()
         {
-            string curLang = jalneniaLang.MultiLanguageProvider.Instance.GetCurLangName();
+            string curLang = MultiLanguageProvider.Instance.GetCurLangName();
             string defLang = "de";
             string enLang = "en";
             string elementInfo = "";
@@ -431,7 +430,7 @@ namespace garneRix.DataModel
         {
             this.elementName = elementName;
             this.parentElement = parentElement;
-            jalneniaLang.MultiLanguageProvider.Instance.AddListener(this);
+            MultiLanguageProvider.Instance.AddListener(this);
         }
 
         public override string ToString()

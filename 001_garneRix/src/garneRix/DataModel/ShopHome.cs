@@ -132,9 +132,8 @@ namespace garneRix.DataModel
         {
             get
             {
-                Version ver = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version;
-                string strVersion = ver.ToString();
-                return strVersion;
+                Version ver = Assembly.GetExecutingAssembly().GetName().Version;
+                return ver.ToString();
             }
         }
 
@@ -159,12 +158,10 @@ namespace garneRix.DataModel
         {
             get
             {
-                bool telrebexOnline;
-
-                telrebexOnline = InternetConnectionProvider.Instance.CheckPingTelrebex3(); 
-                m_bInternetConnectionTelrebex3 = telrebexOnline;
+                m_bInternetConnectionTelrebex3 = InternetConnectionProvider.Instance.CheckPingTelrebex3();
 
                 return m_bInternetConnectionTelrebex3;
+
             }
         }
         public string InternetConnectionItemPath

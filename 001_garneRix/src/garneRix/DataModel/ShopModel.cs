@@ -57,8 +57,7 @@ namespace garneRix.DataModel
         {
             get
             {
-                var now = (DateTime.Now.ToShortDateString() + " ") + DateTime.Now.ToLongTimeString();
-                return now;
+                return DateTime.Now.ToShortDateString() + " " + DateTime.Now.ToLongTimeString();
             }
         }
         public ShopUser User
@@ -83,10 +82,10 @@ namespace garneRix.DataModel
         {
             get
             {
-                return m_strHomeElement;
+                return m_homeElement;
             }
         }
-        private ShopHome m_strHomeElement = new ShopHome("");
+        private ShopHome m_homeElement = new ShopHome("");
 
         #region MSG LOG
         public void WriteLogString(String prop, String value)
@@ -99,9 +98,8 @@ namespace garneRix.DataModel
             String file_path = Directory.GetCurrentDirectory() + "\\debug.txt";
             try
             {
-                String log_msg = m_strLogMSG;
                 StreamWriter sw = new StreamWriter(file_path);
-                sw.Write(log_msg);
+                sw.Write(m_strLogMSG);
                 sw.Close();
             }
             catch (System.SystemException err)
@@ -175,10 +173,7 @@ namespace garneRix.DataModel
                     strActivationCount,
                     strRelease,
                     strUserRegData,
-                    strSerialNumber,
-                    strFSPath,
-                    strVersion,
-                    strSubCategory
+                    strSerialNumber
                     ;
                 RegistryKey baseReg = Registry.LocalMachine;
 
@@ -206,9 +201,9 @@ namespace garneRix.DataModel
                 }
 
                 // read only: the products are only read here, which a normal user may do
-                RegistryKey ProducsRootKey = Registry.LocalMachine.OpenSubKey(m_strRegistryTelrebex);
+                RegistryKey productsRootKey = Registry.LocalMachine.OpenSubKey(m_strRegistryTelrebex);
 
-                if (ProducsRootKey == null)
+                if (productsRootKey == null)
                 {
                     WriteLogString("OpenSubKey:", "null");
                 }
@@ -217,9 +212,9 @@ namespace garneRix.DataModel
                     WriteLogString("OpenSubKey:", "");
                 }
 
-                if (ProducsRootKey != null)
+                if (productsRootKey != null)
                 {
-                    String[] allProdsKeyNames = ProducsRootKey.GetSubKeyNames();
+                    String[] allProdsKeyNames = productsRootKey.GetSubKeyNames();
                     // a product with a broken entry is logged and skipped, the others are still read
                     foreach(string prodKeyName in allProdsKeyNames)
                     try
@@ -231,33 +226,33 @@ namespace garneRix.DataModel
                         {
                         // read additional info from registry
                             strProdName = prodKeyName;
-                            RegistryKey prodKey = ProducsRootKey.OpenSubKey(prodKeyName);
+                            RegistryKey prodKey = productsRootKey.OpenSubKey(prodKeyName);
                             if (prodKey != null)
                             {
 
 
-                                string strtFS_Path = (string)prodKey.GetValue(m_strRegistryValueFSX_Path);
-                                if (strtFS_Path == null || strtFS_Path == "")
+                                string strFSPath = (string)prodKey.GetValue(m_strRegistryValueFSX_Path);
+                                if (strFSPath == null || strFSPath == "")
                                 {
-                                    strtFS_Path = (string)prodKey.GetValue(m_strRegistryValueFSXPath);
+                                    strFSPath = (string)prodKey.GetValue(m_strRegistryValueFSXPath);
 
-                                    if (strtFS_Path == null || strtFS_Path == "")
+                                    if (strFSPath == null || strFSPath == "")
                                     {
-                                        strtFS_Path = (string)prodKey.GetValue(m_strRegistryValueFS9_Path);
+                                        strFSPath = (string)prodKey.GetValue(m_strRegistryValueFS9_Path);
 
-                                        if (strtFS_Path == null || strtFS_Path == "")
+                                        if (strFSPath == null || strFSPath == "")
                                         {
-                                            strtFS_Path = (string)prodKey.GetValue(m_strRegistryValueFS9Path);
+                                            strFSPath = (string)prodKey.GetValue(m_strRegistryValueFS9Path);
 
-                                            if (strtFS_Path == null || strtFS_Path == "")
+                                            if (strFSPath == null || strFSPath == "")
                                             {
-                                                strtFS_Path = (string)prodKey.GetValue(m_strRegistryValueFS_Path);
-                                                if (strtFS_Path == null || strtFS_Path == "")
+                                                strFSPath = (string)prodKey.GetValue(m_strRegistryValueFS_Path);
+                                                if (strFSPath == null || strFSPath == "")
                                                 {
-                                                    strtFS_Path = (string)prodKey.GetValue(m_strRegistryValueFSPath);
-                                                    if (strtFS_Path == null || strtFS_Path == "")
+                                                    strFSPath = (string)prodKey.GetValue(m_strRegistryValueFSPath);
+                                                    if (strFSPath == null || strFSPath == "")
                                                     {
-                                                        strtFS_Path = (string)prodKey.GetValue(m_strRegistryValuePath);
+                                                        strFSPath = (string)prodKey.GetValue(m_strRegistryValuePath);
                                                     }
                                                 }
                                             }
@@ -269,13 +264,14 @@ namespace garneRix.DataModel
 
                                 string strProdSubCat = (string)prodKey.GetValue(m_strRegistryValueSubCategory);
 
-                                strtFS_Path = strtFS_Path != null ? strtFS_Path : "";
-                                WriteLogString("FjafdjsPath:", strtFS_Path);
+                                strFSPath = strFSPath != null ? strFSPath : "";
+                                WriteLogString("strFSPath:", strFSPath);
+
 
                                 strProdVersion = strProdVersion != null ? strProdVersion : "";
                                 WriteLogString("strProdVersion:", strProdVersion);
 
-                                if (strtFS_Path != "" || strProdVersion != "")
+                                if (strFSPath != "" || strProdVersion != "")
                                 {
 
                                     strProdPath = (string)prodKey.GetValue(m_strRegistryValueProductPath);
@@ -326,7 +322,7 @@ namespace garneRix.DataModel
                                             addedProd.Release= strRelease != null ? strRelease.Trim() : "";
                                             addedProd.UserRegData= strUserRegData != null ? strUserRegData.Trim() : "";
                                             addedProd.SerialNumber= strSerialNumber != null ? strSerialNumber.Trim() : "";
-                                            addedProd.FSPath= strtFS_Path.Trim();
+                                            addedProd.FSPath= strFSPath.Trim();
                                             addedProd.Version= strProdVersion.Trim();
                                             if (strActivationCount == null || strActivationCount == "")
                                             {
@@ -357,7 +353,7 @@ namespace garneRix.DataModel
                     {
                         WriteLogString("catch(System.SystemException err)",err.ToString());
                     }
-                    ProducsRootKey.Close();
+                    productsRootKey.Close();
                 }
             }
             catch(System.SystemException err)
@@ -391,9 +387,9 @@ namespace garneRix.DataModel
         #region UPDATE-SERVICES
         public void UpdateProdInfo(ShopProduct in_prod)
         {
-            ProdInfo ifo = new ProdInfo();
-            ifo.Init(this);
-            ifo.UpdateProdInfo(in_prod);
+            ProdInfo prodInfo = new ProdInfo();
+            prodInfo.Init(this);
+            prodInfo.UpdateProdInfo(in_prod);
         }
         #endregion
 
@@ -536,9 +532,9 @@ namespace garneRix.DataModel
         }
         public void InitProdInfo()
         {
-            ProdInfo ifo = new ProdInfo();
-            ifo.Init(this);
-            ifo.InitProdInfos();
+            ProdInfo prodInfo = new ProdInfo();
+            prodInfo.Init(this);
+            prodInfo.InitProdInfos();
         }
         public void InitSoftwareUpdate()
         {
@@ -656,13 +652,13 @@ namespace garneRix.DataModel
             StreamReader infoReader = null;
 
             // TEST FILE
-            FileInfo fileIcon = new FileInfo(txt_info_path);
-            if (!fileIcon.Exists)
+            FileInfo infoFile = new FileInfo(txt_info_path);
+            if (!infoFile.Exists)
             {
                 // DUMMY INFO FILE EXISTS?
                 txt_info_path = System.IO.Directory.GetCurrentDirectory() + "\\res\\dummy.txt";
-                fileIcon = new FileInfo(txt_info_path);
-                if (!fileIcon.Exists)
+                infoFile = new FileInfo(txt_info_path);
+                if (!infoFile.Exists)
                 {
                     return strCatInfoText;
                 }
@@ -692,8 +688,8 @@ namespace garneRix.DataModel
             string txt_info_path = System.IO.Directory.GetCurrentDirectory() + "\\res\\" + homeName + "_INFO.txt";
             StreamReader infoReader = null;
 
-            FileInfo fileIcon = new FileInfo(txt_info_path);
-            if (!fileIcon.Exists)
+            FileInfo infoFile = new FileInfo(txt_info_path);
+            if (!infoFile.Exists)
             {
                 return strInfoText;
             }
@@ -1074,7 +1070,6 @@ namespace garneRix.DataModel
         {
             string artlist = "";
             string artNum = "";
-            int countCategories = Elements.Count;
 
             var cats = Elements;
             foreach (ShopCategory cat in cats)
@@ -1099,9 +1094,9 @@ namespace garneRix.DataModel
         {
             int countNewVersions = 0;
             var cats = Elements;
-            int countCategories = Elements.Count;
 
-            foreach (ShopCategory cat in cats)
+            foreach
+ (ShopCategory cat in cats)
             {
                 var prods = cat.SubElements;
                 foreach (ShopProduct prod in prods)
@@ -1170,9 +1165,7 @@ namespace garneRix.DataModel
             try
             {
                 string strTitle = "";
-                string strEntty = MLTranslateString("text1510");
-
-                strTitle += strEntty;
+                strTitle += MLTranslateString("text1510");
                 strTitle += "\r\n";
                 strTitle += GetDocumentKopf();
                 strTitle += "\r\n";

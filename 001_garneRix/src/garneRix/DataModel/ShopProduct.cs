@@ -839,9 +839,8 @@ namespace garneRix.DataModel
         {
             get
             {
-                string protState =
-                    aeroLang.MultiLanguageProvider.Instance.GetValue("ProductStates", m_strProtectState);
-                return protState;
+                return aeroLang.MultiLanguageProvider.Instance.GetValue("ProductStates", m_strProtectState);
+
             }
 
             set
@@ -1054,8 +1053,8 @@ namespace garneRix.DataModel
         public string GetAllProductDataString()
         {
             string prodDataString = "";
-            prodDataString = "";
-            if (UserRegData == "KF_ONLINE")
+            if (UserRegData
+ == "KF_ONLINE")
             {
                 prodDataString += User.GetLongUserDataString();
             }
@@ -1090,10 +1089,10 @@ namespace garneRix.DataModel
 
                 string strFilePath = in_strDir + "\\" + this.ElementName + ".prodData";
                 // create stream objects; using closes them, also after a failed write
-                using (System.IO.StreamWriter svsr = new System.IO.StreamWriter(strFilePath))
+                using (System.IO.StreamWriter writer = new System.IO.StreamWriter(strFilePath))
                 {
                     // save string to file
-                    svsr.Write((longDataString));
+                    writer.Write(longDataString);
                 }
 
 

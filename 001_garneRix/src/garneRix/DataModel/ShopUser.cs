@@ -595,10 +595,7 @@ namespace garneRix.DataModel
 
         private string MLTranslateString(string in_strID)
         {
-            string strReturn
-                = aeroLang.MultiLanguageProvider.Instance.GetValue("aeroWeb", in_strID);
-
-            return strReturn;
+            return aeroLang.MultiLanguageProvider.Instance.GetValue("aeroWeb", in_strID);
         }
         #endregion Interne Funktionen
 
@@ -606,113 +603,113 @@ namespace garneRix.DataModel
         public string GetLongUserDataString()
         {
             string strOutString = "";
-            string s1 = "";
-            string s3 = "";
-            string s4 = "";
+            string strLine = "";
+            string strLabel = "";
+            string strValue = "";
 
-            s1 = GetShortUserDataString();
-            strOutString += s1;
+            strLine = GetShortUserDataString();
+            strOutString += strLine;
 
             // Gender
             {
-                s3 = MLTranslateString("ID_REG_MM_GENDER");
+                strLabel = MLTranslateString("ID_REG_MM_GENDER");
                 if (UserGender == EGender.Female)
-                    s4 = MLTranslateString("ID_REG_MM_GENDER_FEMALE");
+                    strValue = MLTranslateString("ID_REG_MM_GENDER_FEMALE");
                 else if (UserGender == EGender.Male)
-                    s4 = MLTranslateString("ID_REG_MM_GENDER_MALE");
+                    strValue = MLTranslateString("ID_REG_MM_GENDER_MALE");
                 else
-                    s4 = "";
-                s1 = s3 + "!" + s4 + "";
-                strOutString += s1;
+                    strValue = "";
+                strLine = strLabel + "!" + strValue + "";
+                strOutString += strLine;
             }
 
             // First Name
             {
-                s3 = MLTranslateString("ID_REG_MM_FIRSTNAME");
-                s4 = UserFirstName;
-                s1 = s3 + "!" + s4 + "";
-                strOutString += s1;
+                strLabel = MLTranslateString("ID_REG_MM_FIRSTNAME");
+                strValue = UserFirstName;
+                strLine = strLabel + "!" + strValue + "";
+                strOutString += strLine;
             }
 
 
             // Last Name
             {
-                s3 = MLTranslateString("ID_REG_MM_LASTNAME");
-                s4 = UserLastName;
-                s1 = s3 + "!" + s4 + "";
-                strOutString += s1;
+                strLabel = MLTranslateString("ID_REG_MM_LASTNAME");
+                strValue = UserLastName;
+                strLine = strLabel + "!" + strValue + "";
+                strOutString += strLine;
             }
 
 
             // Street address 1
             {
-                s3 = MLTranslateString("ID_REG_MM_STREETADDRESS1");
-                s4 = StreetAddress1;
-                s1 = s3 + "!" + s4 + "";
-                strOutString += s1;
+                strLabel = MLTranslateString("ID_REG_MM_STREETADDRESS1");
+                strValue = StreetAddress1;
+                strLine = strLabel + "!" + strValue + "";
+                strOutString += strLine;
             }
 
 
             // Street address 2
             {
-                s3 = MLTranslateString("ID_REG_MM_STREETADDRESS2");
-                s4 = StreetAddress2;
-                s1 = s3 + "!" + s4 + "";
-                strOutString += s1;
+                strLabel = MLTranslateString("ID_REG_MM_STREETADDRESS2");
+                strValue = StreetAddress2;
+                strLine = strLabel + "!" + strValue + "";
+                strOutString += strLine;
             }
 
 
             // PostCode
             {
-                s3 = MLTranslateString("ID_REG_MM_POSTCODE");
-                s4 = PostCode;
-                s1 = s3 + "!" + s4 + "";
-                strOutString += s1;
+                strLabel = MLTranslateString("ID_REG_MM_POSTCODE");
+                strValue = PostCode;
+                strLine = strLabel + "!" + strValue + "";
+                strOutString += strLine;
             }
 
 
             // City
             {
-                s3 = MLTranslateString("ID_REG_MM_CITY");
-                s4 = City;
-                s1 = s3 + "!" + s4 + "";
-                strOutString += s1;
+                strLabel = MLTranslateString("ID_REG_MM_CITY");
+                strValue = City;
+                strLine = strLabel + "!" + strValue + "";
+                strOutString += strLine;
             }
 
 
             // State Province
             {
-                s3 = MLTranslateString("ID_REG_MM_STATEPROVINCE");
-                s4 = StateProvince;
-                s1 = s3 + "!" + s4 + "";
-                strOutString += s1;
+                strLabel = MLTranslateString("ID_REG_MM_STATEPROVINCE");
+                strValue = StateProvince;
+                strLine = strLabel + "!" + strValue + "";
+                strOutString += strLine;
             }
 
 
             // Country
             {
-                s3 = MLTranslateString("ID_REG_MM_COUNTRY");
-                s4 = Country;
-                s1 = s3 + "!" + s4 + "";
-                strOutString += s1;
+                strLabel = MLTranslateString("ID_REG_MM_COUNTRY");
+                strValue = Country;
+                strLine = strLabel + "!" + strValue + "";
+                strOutString += strLine;
             }
 
 
             // Telephone Number
             {
-                s3 = MLTranslateString("ID_REG_MM_TELEPHONENUMBER");
-                s4 = TelephoneNumber;
-                s1 = s3 + "!" + s4 + "";
-                strOutString += s1;
+                strLabel = MLTranslateString("ID_REG_MM_TELEPHONENUMBER");
+                strValue = TelephoneNumber;
+                strLine = strLabel + "!" + strValue + "";
+                strOutString += strLine;
             }
 
 
             // Fax Number
             {
-                s3 = MLTranslateString("ID_REG_MM_FAXNUMBER");
-                s4 = FaxNumber;
-                s1 = s3 + "!" + s4 + "";
-                strOutString += s1;
+                strLabel = MLTranslateString("ID_REG_MM_FAXNUMBER");
+                strValue = FaxNumber;
+                strLine = strLabel + "!" + strValue + "";
+                strOutString += strLine;
             }
 
 
@@ -722,16 +719,16 @@ namespace garneRix.DataModel
         public string GetShortUserDataString()
         {
             string strOutString = "";
-            string s1 = "";
-            string s3 = "";
-            string s4 = "";
+            string strLine = "";
+            string strLabel = "";
+            string strValue = "";
 
             // Mail
             {
-                s3 = "EMail";
-                s4 = UserMail;
-                s1 = s3 + "!" + s4 + "";
-                strOutString += s1;
+                strLabel = "EMail";
+                strValue = UserMail;
+                strLine = strLabel + "!" + strValue + "";
+                strOutString += strLine;
             }
 
             return strOutString;
@@ -740,117 +737,117 @@ namespace garneRix.DataModel
         public string GetShortActDataString()
         {
             string strOutString = "";
-            string s1 = "";
-            s1 = "\"" + UserMail + "\"";
-            strOutString += s1;
+            string strLine = "";
+            strLine = "\"" + UserMail + "\"";
+            strOutString += strLine;
             return strOutString;
         }
 
         public string GetLongActDataString()
         {
             string strOutString = "";
-            string s1 = "";
-            string s3 = "";
-            string s4 = "";
+            string strLine = "";
+            string strLabel = "";
+            string strValue = "";
 
-            s1 = GetShortActDataString();
-            strOutString += s1;
+            strLine = GetShortActDataString();
+            strOutString += strLine;
 
 
             // Gender
             {
-                s3 = "";
-                s4 = UserGenderString;
-                s1 = s3 + "!" + s4 + "";
-                strOutString += s1;
+                strLabel = "";
+                strValue = UserGenderString;
+                strLine = strLabel + "!" + strValue + "";
+                strOutString += strLine;
             }
 
             // First Name
             {
-                s3 = "";
-                s4 = UserFirstName;
-                s1 = s3 + "!" + s4 + "";
-                strOutString += s1;
+                strLabel = "";
+                strValue = UserFirstName;
+                strLine = strLabel + "!" + strValue + "";
+                strOutString += strLine;
             }
 
 
             // Last Name
             {
-                s3 = "";
-                s4 = UserLastName;
-                s1 = s3 + "!" + s4 + "";
-                strOutString += s1;
+                strLabel = "";
+                strValue = UserLastName;
+                strLine = strLabel + "!" + strValue + "";
+                strOutString += strLine;
             }
 
 
             // Street address 1
             {
-                s3 = "";
-                s4 = StreetAddress1;
-                s1 = s3 + "!" + s4 + "";
-                strOutString += s1;
+                strLabel = "";
+                strValue = StreetAddress1;
+                strLine = strLabel + "!" + strValue + "";
+                strOutString += strLine;
             }
 
 
             // Street address 2
             {
-                s3 = "";
-                s4 = StreetAddress2;
-                s1 = s3 + "!" + s4 + "";
-                strOutString += s1;
+                strLabel = "";
+                strValue = StreetAddress2;
+                strLine = strLabel + "!" + strValue + "";
+                strOutString += strLine;
             }
 
 
             // PostCode
             {
-                s3 = "";
-                s4 = PostCode;
-                s1 = s3 + "!" + s4 + "";
-                strOutString += s1;
+                strLabel = "";
+                strValue = PostCode;
+                strLine = strLabel + "!" + strValue + "";
+                strOutString += strLine;
             }
 
 
             // City
             {
-                s3 = "";
-                s4 = City;
-                s1 = s3 + "!" + s4 + "";
-                strOutString += s1;
+                strLabel = "";
+                strValue = City;
+                strLine = strLabel + "!" + strValue + "";
+                strOutString += strLine;
             }
 
 
             // State Province
             {
-                s3 = "";
-                s4 = StateProvince;
-                s1 = s3 + "!" + s4 + "";
-                strOutString += s1;
+                strLabel = "";
+                strValue = StateProvince;
+                strLine = strLabel + "!" + strValue + "";
+                strOutString += strLine;
             }
 
 
             // Country
             {
-                s3 = "";
-                s4 = Country;
-                s1 = s3 + "!" + s4 + "";
-                strOutString += s1;
+                strLabel = "";
+                strValue = Country;
+                strLine = strLabel + "!" + strValue + "";
+                strOutString += strLine;
             }
 
 
             // Telephone Number
             {
-                s3 = "";
-                s4 = TelephoneNumber;
-                s1 = s3 + "!" + s4 + "";
-                strOutString += s1;
+                strLabel = "";
+                strValue = TelephoneNumber;
+                strLine = strLabel + "!" + strValue + "";
+                strOutString += strLine;
             }
 
             // Fax Number
             {
-                s3 = "";
-                s4 = FaxNumber;
-                s1 = s3 + "!" + s4 + "";
-                strOutString += s1;
+                strLabel = "";
+                strValue = FaxNumber;
+                strLine = strLabel + "!" + strValue + "";
+                strOutString += strLine;
             }
 
 
