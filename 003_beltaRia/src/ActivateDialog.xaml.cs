@@ -467,8 +467,8 @@ namespace beltaRia
                     }
                 }
             }
-            string TM_ID_output = MLTranslateString(strDummy);
-            UpdateTxtMessage(TM_ID_output, bError);
+            string strMessage = MLTranslateString(strDummy);
+            UpdateTxtMessage(strMessage, bError);
             
 
             return bError;
@@ -496,8 +496,8 @@ namespace beltaRia
                         if (bBreak)
                         {
                             Thread.Sleep(10);
-                            string TM_ID_output = MLTranslateString("id_process_abortet");
-                            UpdateTxtMessage(TM_ID_output, bBreak);
+                            string strMessage = MLTranslateString("id_process_abortet");
+                            UpdateTxtMessage(strMessage, bBreak);
                         }
 
                         // Freigeben der Resourcen
@@ -648,8 +648,8 @@ namespace beltaRia
                 CheckPingTelrebex3();
                 if (!homeModel.InternetConnectionTelrebex3)
                 {
-                    string TM_ID_output = MLTranslateString("id_internet_connection_fail");
-                    UpdateTxtMessage(TM_ID_output, true);
+                    string strMessage = MLTranslateString("id_internet_connection_fail");
+                    UpdateTxtMessage(strMessage, true);
                 }
                 else if (ShopModel.SelectedElement != null)
                 {
@@ -1117,24 +1117,24 @@ namespace beltaRia
                 // When the file is missing, nothing is shown.
                 if (File.Exists(strPFileName))
                 {
-                    string strPruivInfo = "";
+                    string strPrivacyInfo = "";
                     try
                     {
                         StreamReader myFile = new StreamReader(strPFileName);
-                        strPruivInfo = myFile.ReadToEnd();
+                        strPrivacyInfo = myFile.ReadToEnd();
                         myFile.Close();
                     }
                     catch (IOException exc)
                     {
                         // A read failure is not reported separately; its exception text becomes
                         // the preview content.
-                        strPruivInfo = exc.ToString();
+                        strPrivacyInfo = exc.ToString();
                     }
                     string strTitle = MLTranslateString("id_show_privacy_policy");
 
                     PreviewTextDialog txtPrvDlg = new PreviewTextDialog();
                     txtPrvDlg.Owner = this;
-                    txtPrvDlg.InitPreviewText(strPruivInfo, strTitle);
+                    txtPrvDlg.InitPreviewText(strPrivacyInfo, strTitle);
                     txtPrvDlg.ShowDialog();
                 }
 

@@ -263,7 +263,7 @@ namespace beltaRia
                     // This runs on the worker thread, so the error box is queued to the dialog's
                     // dispatcher. BeginInvoke returns at once, and false is returned without
                     // waiting for the box.
-                    this.Dispatcher.BeginInvoke( DispatcherPriority.Normal, new Invoker2( delegate
+                    this.Dispatcher.BeginInvoke( DispatcherPriority.Normal, new Invoker( delegate
                     {
                         // show a message box
                         ShortMsgDialog msg = new ShortMsgDialog();

@@ -267,13 +267,12 @@ namespace beltaRia
 
         public static bool GetCertificateDomainName(string in_strZertString, string in_strDomainName, ref string out_strDomainName)
         {
-            string tagert = in_strZertString.Trim();
+            string target = in_strZertString.Trim();
             int oPos = -1;
             int cnPos = -1;
-            string targetLower = tagert;
             // Values containing ',' or '=' split into extra pieces; an element without exactly one
             // '=' is skipped.
-            foreach (string el in targetLower.Split(new char[] { ',' }))
+            foreach (string el in target.Split(new char[] { ',' }))
             {
                 string theEl = el.Trim();
                 string[] tmp =  theEl.Split(new char[] { '=' });
@@ -287,17 +286,18 @@ namespace beltaRia
                     {
                         // Values are lower-cased but the search name is not, so only a lower-case
                         // name can match; IndexOf here is a culture-sensitive substring search.
-                        string theOtmp = tmp[1].ToLower();
+                        string oValue = tmp[1].ToLower();
                         // Each O entry is tried until one matches; later O entries are then
                         // ignored.
                         if (oPos == -1)
-                            oPos = theOtmp.IndexOf(in_strDomainName);
+                            oPos = oValue.IndexOf(in_strDomainName);
                     }
                     else if (key == "CN")
                     {
-                        string theCNtmp = tmp[1].ToLower();
+                        string cnValue = tmp[1].ToLower();
                         if (cnPos == -1)
-                            cnPos = theCNtmp.IndexOf(in_strDomainName);
+                            cnPos = cnValue.IndexOf(in_strDomainName);
+
                     }
                 }
             }

@@ -8,9 +8,4 @@ namespace beltaRia
     [Serializable]
     internal delegate void Invoker();
 
-    [Serializable]
-    internal delegate void Invoker2();
-
-    [Serializable]
-    internal delegate void Invoker3();
 }

@@ -29,7 +29,7 @@ namespace beltaRia
 
 			// The dialog and DialogResult are only touched through the dispatcher, so this works
 			// whichever thread the model calls it from; Invoke waits for it, so bRet holds the result.
-			this.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Background, new Invoker3(() =>
+			this.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Background, new Invoker(() =>
 			{
 				var editModel = this.DataContext as garneRix.DataModel.SupportMail;
 				if (editModel != null)

@@ -592,7 +592,7 @@ namespace beltaRia
 
         #endregion // aero info
 
-        #region delegate fucs
+        #region delegate funcs
 
         public void StatusBarUpdateMessage(string state, int progress)
         {
@@ -667,15 +667,15 @@ namespace beltaRia
 
             return bBreak;
         }
-        #endregion // delegate fucs
+        #endregion // delegate funcs
 
         #endregion
 
         private string MLTranslateString(string in_strID)
         {
             // Every text is looked up in the "MP" section of the language tables.
-            string _strMultiLang = MultiLanguageProvider.Instance.GetValue("MP", in_strID);
-            return _strMultiLang;
+            return MultiLanguageProvider.Instance.GetValue("MP", in_strID);
+
         }
 
         private void miAppSettings_Click(object sender, RoutedEventArgs e)

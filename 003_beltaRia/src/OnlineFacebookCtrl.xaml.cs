@@ -137,8 +137,8 @@ namespace beltaRia
 
             // Resolved against the current working directory, not the executable's folder, so the
             // offline page is found only when the process starts where the aeroCom folder lies.
-            string strDumyDocument = System.IO.Directory.GetCurrentDirectory() + "\\aeroCom\\res\\htdocs\\offline_news.html";
-            m_urlDummy = new Uri(strDumyDocument);
+            string strDummyDocument = System.IO.Directory.GetCurrentDirectory() + "\\aeroCom\\res\\htdocs\\offline_news.html";
+            m_urlDummy = new Uri(strDummyDocument);
 
             MultiLanguageProvider.Instance.AddListener(this);
             InternetConnectionProvider.Instance.AddListener(this);

@@ -69,7 +69,7 @@ namespace beltaRia
         }
 
         //
-        // IEventListerner
+        // IEventListener
         //
 
         private string m_strCultLanguage = "";

@@ -19,7 +19,7 @@ namespace beltaRia
         /// Becomes true after the first ChangeNewsCategoryS4; C# sets it before the base
         /// constructor runs the overrides.
         /// </summary>
-        bool m_bSt = false;
+        bool m_bStarted = false;
 
         protected override void StartGoHome()
         {
@@ -47,10 +47,10 @@ namespace beltaRia
         public void ChangeNewsCategoryS4()
         {
             // we need to show content
-            if (m_bSt == false)
+            if (m_bStarted == false)
             {
                 GoHome();
-                m_bSt = true;
+                m_bStarted = true;
             }
         }
         #endregion

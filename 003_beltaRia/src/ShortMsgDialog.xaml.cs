@@ -64,7 +64,7 @@ namespace beltaRia
         {
             Thread.Sleep(m_showTime);
 
-            this.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Invoker2(()=>{
+            this.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Invoker(()=>{
                         // Skips the assignment when the dialog has already closed, by its button
                         // (true) or the system close (false).
                         if (DialogResult == null)
@@ -101,8 +101,8 @@ namespace beltaRia
             }
             // The timer starts once the window is loaded, so ShowTime counts from when the dialog
             // appears.
-            Thread noUseThread = new Thread(CloseDlgwT);
-            noUseThread.Start();
+            Thread closeThread = new Thread(CloseDlgwT);
+            closeThread.Start();
         }
         private void this_Unloaded(object sender, RoutedEventArgs e)
         {

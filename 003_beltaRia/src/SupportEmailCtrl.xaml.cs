@@ -103,7 +103,7 @@ namespace beltaRia
         public void ImgThread()
         {
             Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Background,
-                new Invoker3(() =>
+                new Invoker(() =>
                     {
                         
                         pbSendMail.Visibility = Visibility.Visible;

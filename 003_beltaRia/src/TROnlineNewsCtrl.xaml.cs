@@ -18,7 +18,7 @@ namespace beltaRia
         /// Becomes true after the first ChangeNewsCategoryTR; C# runs this initializer before the
         /// base constructor calls the overrides.
         /// </summary>
-        bool m_bSt = false;
+        bool m_bStarted = false;
 
         protected override void StartGoHome()
         {
@@ -46,10 +46,10 @@ namespace beltaRia
         public void ChangeNewsCategoryTR()
         {
             // we need to show content
-            if (m_bSt == false)
+            if (m_bStarted == false)
             {
                 GoHome();
-                m_bSt = true;
+                m_bStarted = true;
             }
         }
     }

@@ -89,12 +89,12 @@ namespace beltaRia
         private void btnUpdateNewProductDataClick(object sender, RoutedEventArgs e)
         {
 
-            UpdateProductDataDialog offerDlg = new UpdateProductDataDialog();
-            offerDlg.DataContext = m_shopModel;
-            offerDlg.Owner = App.m_mainWindow;
+            UpdateProductDataDialog updateDlg = new UpdateProductDataDialog();
+            updateDlg.DataContext = m_shopModel;
+            updateDlg.Owner = App.m_mainWindow;
             // The overlay is shown while the dialog is open and hidden again after it closes.
             Shadow.Visibility = Visibility.Visible;
-            bool bRes = offerDlg.ShowDialog().Value;
+            bool bRes = updateDlg.ShowDialog().Value;
             Shadow.Visibility = Visibility.Collapsed;
 
      

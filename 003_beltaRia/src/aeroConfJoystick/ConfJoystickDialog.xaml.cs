@@ -129,8 +129,8 @@ namespace beltaRia.aeroConfJoystick
 
         private string MLTranslateString(string in_strID)
         {
-            string trans = MultiLanguageProvider.Instance.GetValue("MP", in_strID);
-            return (trans);
+            return MultiLanguageProvider.Instance.GetValue("MP", in_strID);
+
         }
 
         private void btnClose_Click(object sender, RoutedEventArgs e)
