@@ -297,7 +297,6 @@ namespace beltaRia
                         string cnValue = tmp[1].ToLower();
                         if (cnPos == -1)
                             cnPos = cnValue.IndexOf(in_strDomainName);
-
                     }
                 }
             }

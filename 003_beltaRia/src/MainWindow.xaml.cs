@@ -675,7 +675,6 @@ namespace beltaRia
         {
             // Every text is looked up in the "MP" section of the language tables.
             return MultiLanguageProvider.Instance.GetValue("MP", in_strID);
-
         }
 
         private void miAppSettings_Click(object sender, RoutedEventArgs e)

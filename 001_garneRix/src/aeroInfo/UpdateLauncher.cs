@@ -170,7 +170,6 @@ namespace aeroInfo
                 string strFileName = strNewAppVersion + "_ralvoVo_Setup.exe";
                 m_strNewVersion = strNewAppVersion;
 
-
                 string strNewVersionFileName = m_strNewVersionDir + "\\" + strFileName;
 
                 if (System.IO.File.Exists(strNewVersionFileName))

@@ -130,7 +130,6 @@ namespace beltaRia.aeroConfJoystick
         private string MLTranslateString(string in_strID)
         {
             return MultiLanguageProvider.Instance.GetValue("MP", in_strID);
-
         }
 
         private void btnClose_Click(object sender, RoutedEventArgs e)

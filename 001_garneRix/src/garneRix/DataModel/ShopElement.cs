@@ -32,7 +32,6 @@ namespace garneRix.DataModel
             elementLanguageTexts = new List<ElementLanguageText>();
 
             string[] infoLang = in_strInfoText.Split('\n');
-
             foreach (string infoLangText in infoLang)
             {
                 string[] testLangSplit = infoLangText.Split('\t');

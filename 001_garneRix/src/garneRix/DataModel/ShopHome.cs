@@ -161,7 +161,6 @@ namespace garneRix.DataModel
                 m_bInternetConnectionTelrebex3 = InternetConnectionProvider.Instance.CheckPingTelrebex3();
 
                 return m_bInternetConnectionTelrebex3;
-
             }
         }
         public string InternetConnectionItemPath

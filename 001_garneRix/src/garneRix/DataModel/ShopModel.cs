@@ -267,7 +267,6 @@ namespace garneRix.DataModel
                                 strFSPath = strFSPath != null ? strFSPath : "";
                                 WriteLogString("strFSPath:", strFSPath);
 
-
                                 strProdVersion = strProdVersion != null ? strProdVersion : "";
                                 WriteLogString("strProdVersion:", strProdVersion);
 

@@ -840,7 +840,6 @@ namespace garneRix.DataModel
             get
             {
                 return aeroLang.MultiLanguageProvider.Instance.GetValue("ProductStates", m_strProtectState);
-
             }
 
             set
