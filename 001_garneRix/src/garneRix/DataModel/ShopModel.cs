@@ -1094,8 +1094,7 @@ namespace garneRix.DataModel
             int countNewVersions = 0;
             var cats = Elements;
 
-            foreach
- (ShopCategory cat in cats)
+            foreach (ShopCategory cat in cats)
             {
                 var prods = cat.SubElements;
                 foreach (ShopProduct prod in prods)

@@ -1052,8 +1052,7 @@ namespace garneRix.DataModel
         public string GetAllProductDataString()
         {
             string prodDataString = "";
-            if (UserRegData
- == "KF_ONLINE")
+            if (UserRegData == "KF_ONLINE")
             {
                 prodDataString += User.GetLongUserDataString();
             }
